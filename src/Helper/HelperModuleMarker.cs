@@ -1,0 +1,6 @@
+namespace ELVABEX.Web.Helper.Helper
+{
+    internal class HelperModuleMarker
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ELVABEX.Web.Helper.Rest
+{
+    internal class RestMarker
+    {
+    }
+}
