@@ -1,0 +1,6 @@
+namespace ELVABEX.Web.Models.Model
+{
+    public class ClientsDetails
+    {
+    }
+}
