@@ -11,8 +11,10 @@ namespace Example
     // Runs calls the way a page does: inside Mono's ASP.NET runtime, in a request context with a session.
     public class PageHost : MarshalByRefObject
     {
-        public static PageHost Start(string folder)
+        // Serves the folder above the running bin/, where ASP.NET looks for this assembly.
+        public static PageHost Start()
         {
+            string folder = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'));
             return (PageHost)ApplicationHost.CreateApplicationHost(typeof(PageHost), "/", folder);
         }
 
@@ -53,7 +55,7 @@ namespace Example
         public static void Main(string[] args)
         {
             string text = args.Length > 0 ? args[0] : "hello";
-            var host = PageHost.Start(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/')));
+            var host = PageHost.Start();
             Console.WriteLine(host.Run(input =>
             {
                 CacheHelper.Set("text", input);

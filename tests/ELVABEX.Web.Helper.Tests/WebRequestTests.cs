@@ -14,8 +14,7 @@ namespace ELVABEX.Web.Helper.Tests
     // project's folder (its bin/ and web.config).
     public class WebRequestTests
     {
-        private static readonly Lazy<PageHost> host = new Lazy<PageHost>(() =>
-            PageHost.Start(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'))));
+        private static readonly Lazy<PageHost> host = new Lazy<PageHost>(PageHost.Start);
 
         private static PageHost Host => host.Value;
 
