@@ -10,8 +10,8 @@ namespace ELVABEX.Web.Helper.Helper
         //security key
         private const string _securityKey = "";
         //encrypted result
-        private static byte[] resultArray;
-        private static byte[] securityKeyArray;
+        [ThreadStatic] private static byte[] resultArray;
+        [ThreadStatic] private static byte[] securityKeyArray;
 
         public static string EncryptString(string PlainText)
         {

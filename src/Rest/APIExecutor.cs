@@ -7,7 +7,7 @@ namespace ELVABEX.Web.Helper.Rest
     public static class APIExecutor<TEntity> where TEntity : BaseEntity
     {
         private static RestClient httpClient;
-        private static RestRequest request;
+        [System.ThreadStatic] private static RestRequest request;
 
         static APIExecutor()
         {
@@ -67,7 +67,7 @@ namespace ELVABEX.Web.Helper.Rest
     public static class APIExecutor
     {
         private static RestClient httpClient;
-        private static RestRequest request;
+        [System.ThreadStatic] private static RestRequest request;
 
         static APIExecutor()
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Threading.Tasks;
 using ELVABEX.Web.Helper.Helper;
 using Xunit;
 
@@ -27,6 +28,8 @@ namespace ELVABEX.Web.Helper.Tests
             Assert.Equal("secret text", Cryptography.DecryptString(tripleDes));
             Assert.Equal("", Cryptography.EncryptString(" "));
             Assert.Equal("", Cryptography.DecryptString(""));
+
+            Parallel.For(0, 20000, i => Assert.Equal("text " + i, Cryptography.DecryptString(Cryptography.EncryptString("text " + i))));
         }
 
         [Fact]

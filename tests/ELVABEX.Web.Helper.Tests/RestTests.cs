@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using ELVABEX.Web.Helper.Rest;
 using ELVABEX.Web.Models.Model;
@@ -35,6 +37,8 @@ namespace ELVABEX.Web.Helper.Tests
             Url = "http://127.0.0.1:" + port;
             listener.Prefixes.Add(Url + "/");
             listener.Start();
+            // the parallel calls below block pool threads; without this Mono adds them too slowly
+            ThreadPool.SetMinThreads(50, 50);
             Task.Run(Serve);
         }
 
@@ -92,6 +96,13 @@ namespace ELVABEX.Web.Helper.Tests
             Assert.Equal("Bearer t1", echo.Authorization);
 
             Assert.Null(Read(APIExecutor.Get(server.Url + "/items")).Authorization);
+
+            Parallel.For(0, 40, i =>
+            {
+                var many = Enumerable.Range(0, 30).ToDictionary(k => "p" + k, k => (object)i);
+                Echo own = Read(APIExecutor.Get(server.Url + "/items/" + i, many, "Bearer " + i));
+                Assert.Equal("/items/" + i + "?" + string.Join("&", many.Select(p => p.Key + "=" + i)) + " Bearer " + i, own.PathAndQuery + " " + own.Authorization);
+            });
         }
 
         [Fact]
@@ -112,6 +123,14 @@ namespace ELVABEX.Web.Helper.Tests
             Assert.Equal("/many?id=5", echo.PathAndQuery);
             Assert.Null(echo.Authorization);
             Assert.Equal(new[] { "a", "b" }, APIResponse<Echo>.GetListResponse(echo.Body).ConvertAll(e => e.Method));
+
+            Parallel.For(0, 40, i =>
+            {
+                var many = Enumerable.Range(0, 30).ToDictionary(k => "p" + k, k => (object)i);
+                Echo own = Read(APIExecutor<Echo>.Post(server.Url + "/many/" + i, many, new List<Echo> { new Echo { Body = "sent " + i } }, "Bearer " + i));
+                Assert.Equal("/many/" + i + "?" + string.Join("&", many.Select(p => p.Key + "=" + i)) + " Bearer " + i + " sent " + i,
+                    own.PathAndQuery + " " + own.Authorization + " " + string.Join(",", APIResponse<Echo>.GetListResponse(own.Body).Select(e => e.Body)));
+            });
         }
     }
 }
