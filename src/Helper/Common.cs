@@ -116,7 +116,7 @@ namespace ELVABEX.Web.Helper.Helper
                 {
                     if (prop.GetValue(item) != null && prop.GetValue(item) != DBNull.Value)
                     {
-                        data += " " + prop.Name + " = '" + prop.GetValue(item, null).ToString() + "'";
+                        data += " " + prop.Name + " = '" + System.Security.SecurityElement.Escape(prop.GetValue(item, null).ToString()) + "'";
                     }
                     else
                         data += " " + prop.Name + " = '" + DBNull.Value.ToString() + "'";
@@ -172,15 +172,15 @@ namespace ELVABEX.Web.Helper.Helper
             try
             {
                 string s = "";
-                if (agent.Contains("6.2"))
+                if (agent.Contains("Windows NT 6.2"))
                 {
                     s = "Windows 8";
                 }
-                else if (agent.Contains("6.1"))
+                else if (agent.Contains("Windows NT 6.1"))
                 {
                     s = "Windows 7";
                 }
-                else if (agent.Contains("6.0"))
+                else if (agent.Contains("Windows NT 6.0"))
                 {
                     s = "Windows Vista";
                 }
@@ -192,23 +192,23 @@ namespace ELVABEX.Web.Helper.Helper
                 {
                     s = "Windows XP";
                 }
-                else if (agent.Contains("5.0"))
+                else if (agent.Contains("Windows NT 5.0"))
                 {
                     s = "Windows 2000";
                 }
-                else if (agent.Contains("4.90"))
+                else if (agent.Contains("Win 9x 4.90"))
                 {
                     s = "Windows ME";
                 }
-                else if (agent.Contains("4.1."))
+                else if (agent.Contains("Windows 98"))
                 {
                     s = "Windows 98";
                 }
-                else if (agent.Contains("4.0.1"))
+                else if (agent.Contains("Windows NT 4.0"))
                 {
                     s = "Windows NT Workstation 4.0";
                 }
-                else if (agent.Contains("4.0.9"))
+                else if (agent.Contains("Windows 95"))
                 {
                     s = "Windows 95";
                 }

@@ -70,7 +70,7 @@ namespace ELVABEX.Web.Helper.Helper
         public static string GetHtml(string pathToHtmlFile)
         {
             string html;
-            using (FileStream fs = System.IO.File.Open(pathToHtmlFile, FileMode.Open, FileAccess.ReadWrite))
+            using (FileStream fs = System.IO.File.Open(pathToHtmlFile, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 using (StreamReader sr = new StreamReader(fs))
                 {
@@ -118,7 +118,7 @@ namespace ELVABEX.Web.Helper.Helper
                 {
                     if (prop.GetValue(item) != null)
                     {
-                        data += " " + prop.Name + " = '" + prop.GetValue(item, null).ToString() + "'";
+                        data += " " + prop.Name + " = '" + System.Security.SecurityElement.Escape(prop.GetValue(item, null).ToString()) + "'";
                     }
                     else
                         data += " " + prop.Name + " = '" + DBNull.Value.ToString() + "'";
@@ -153,7 +153,7 @@ namespace ELVABEX.Web.Helper.Helper
                 {
                     if (prop.GetValue(item) != null)
                     {
-                        data += " " + prop.Name + " = '" + prop.GetValue(item, null).ToString() + "'";
+                        data += " " + prop.Name + " = '" + System.Security.SecurityElement.Escape(prop.GetValue(item, null).ToString()) + "'";
                     }
                     else
                         data += " " + prop.Name + " = '" + DBNull.Value.ToString() + "'";
@@ -176,7 +176,7 @@ namespace ELVABEX.Web.Helper.Helper
             //add a column to table for each public property on T
             foreach (var propInfo in elementType.GetProperties())
             {
-                t.Columns.Add(propInfo.Name, propInfo.PropertyType);
+                t.Columns.Add(propInfo.Name, Nullable.GetUnderlyingType(propInfo.PropertyType) ?? propInfo.PropertyType);
 
             }
 
@@ -187,7 +187,7 @@ namespace ELVABEX.Web.Helper.Helper
 
                 foreach (var propInfo in elementType.GetProperties())
                 {
-                    row[propInfo.Name] = propInfo.GetValue(item, null);
+                    row[propInfo.Name] = propInfo.GetValue(item, null) ?? DBNull.Value;
                 }
 
                 t.Rows.Add(row);

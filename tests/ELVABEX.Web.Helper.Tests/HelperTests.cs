@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using ELVABEX.Web.Helper.Helper;
 using Xunit;
 
@@ -44,6 +45,8 @@ namespace ELVABEX.Web.Helper.Tests
         {
             Assert.Equal("Windows 7", Common.GetOSName("Win32", "Mozilla/5.0 (Windows NT 6.1; WOW64)"));
             Assert.Equal("Linux:Lynx/2.8.9rel.1", Common.GetOSName("Linux", "Lynx/2.8.9rel.1"));
+            string windows10 = "Mozilla/5.0 (Windows NT 10.0; Win64; x64) Chrome/120.0.0.0 Safari/537.36";
+            Assert.Equal("Win32:" + windows10, Common.GetOSName("Win32", windows10));
         }
 
         [Fact]
@@ -57,6 +60,10 @@ namespace ELVABEX.Web.Helper.Tests
             Assert.Equal("<ROW Id = '1' Name = 'a' ROWID ='1'></ROW><ROW Id = '2' Name = '' ROWID ='2'></ROW>", ExtensionMethods.CreateXMLWithRowNumber(rows));
             Assert.Equal("<ROW Id = '1' Name = 'a' ROWID ='7'></ROW>", ExtensionMethods.CreateXMLWithRowNumber(rows.GetRange(0, 1), 7));
             Assert.Equal("Id:1#Name:a#", ExtensionMethods.ConconateParameters(rows[0]));
+
+            var quoted = new List<Row> { new Row { Id = 3, Name = "O'Neil <&>" } };
+            foreach (string made in new[] { Common.CreateXML(quoted), ExtensionMethods.CreateXML(quoted), "<ROOT>" + ExtensionMethods.CreateXMLWithRowNumber(quoted) + "</ROOT>" })
+                Assert.Equal("O'Neil <&>", XElement.Parse(made).Element("ROW").Attribute("Name").Value);
         }
 
         [Fact]
@@ -74,6 +81,10 @@ namespace ELVABEX.Web.Helper.Tests
             table.Rows.Clear();
             Assert.Null(table.ToList<Row>());
             Assert.Empty(table.ToListof<Row>());
+
+            DataTable nullable = new[] { new { Score = (int?)null, Name = (string)null } }.ToDataSet().Tables[0];
+            Assert.Equal(typeof(int), nullable.Columns["Score"].DataType);
+            Assert.True(nullable.Rows[0].IsNull("Score") && nullable.Rows[0].IsNull("Name"));
         }
 
         [Fact]
@@ -81,7 +92,12 @@ namespace ELVABEX.Web.Helper.Tests
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".html");
             File.WriteAllText(path, "<p>{Name}</p>");
-            try { Assert.Equal("<p>{Name}</p>", ExtensionMethods.GetHtml(path)); }
+            try
+            {
+                Assert.Equal("<p>{Name}</p>", ExtensionMethods.GetHtml(path));
+                using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    Assert.Equal("<p>{Name}</p>", ExtensionMethods.GetHtml(path));
+            }
             finally { File.Delete(path); }
         }
 
