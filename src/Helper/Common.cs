@@ -32,9 +32,8 @@ namespace ELVABEX.Web.Helper.Helper
 
         public static string Encrypt(string strText)
         {
-            byte[] byKey = null;
             byte[] IV = { 1, 2, 3, 4, 5, 6, 7, 8 };
-            byKey = System.Text.Encoding.UTF8.GetBytes(key.Substring(0, 8));
+            byte[] byKey = System.Text.Encoding.UTF8.GetBytes(key.Substring(0, 8));
             DESCryptoServiceProvider des = new DESCryptoServiceProvider();
             byte[] inputByteArray = Encoding.UTF8.GetBytes(strText);
             MemoryStream ms = new MemoryStream();
@@ -47,18 +46,16 @@ namespace ELVABEX.Web.Helper.Helper
 
         public static string Decrypt(string strText)
         {
-            byte[] byKey = null;
             byte[] IV = { 1, 2, 3, 4, 5, 6, 7, 8 };
             byte[] inputByteArray = new byte[strText.Length];
-            byKey = System.Text.Encoding.UTF8.GetBytes(key.Substring(0, 8));
+            byte[] byKey = System.Text.Encoding.UTF8.GetBytes(key.Substring(0, 8));
             DESCryptoServiceProvider des = new DESCryptoServiceProvider();
-            inputByteArray = Convert.FromBase64String(strText.ToString());
+            inputByteArray = Convert.FromBase64String(strText);
             MemoryStream ms = new MemoryStream();
             CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(byKey, IV), CryptoStreamMode.Write);
             cs.Write(inputByteArray, 0, inputByteArray.Length);
             cs.FlushFinalBlock();
-            System.Text.Encoding encoding = System.Text.Encoding.UTF8;
-            return encoding.GetString(ms.ToArray());
+            return Encoding.UTF8.GetString(ms.ToArray());
         }
 
         public static string scriptclear(string strText)
