@@ -168,54 +168,54 @@ namespace ELVABEX.Web.Helper.Helper
         {
             try
             {
-                string s = "";
+                string osName = "";
                 if (agent.Contains("Windows NT 6.2"))
                 {
-                    s = "Windows 8";
+                    osName = "Windows 8";
                 }
                 else if (agent.Contains("Windows NT 6.1"))
                 {
-                    s = "Windows 7";
+                    osName = "Windows 7";
                 }
                 else if (agent.Contains("Windows NT 6.0"))
                 {
-                    s = "Windows Vista";
+                    osName = "Windows Vista";
                 }
                 else if (agent.Contains("5.2.3790"))
                 {
-                    s = "Windows XP Progessional x64 Edition";
+                    osName = "Windows XP Progessional x64 Edition";
                 }
                 else if (agent.Contains("5.1.2600"))
                 {
-                    s = "Windows XP";
+                    osName = "Windows XP";
                 }
                 else if (agent.Contains("Windows NT 5.0"))
                 {
-                    s = "Windows 2000";
+                    osName = "Windows 2000";
                 }
                 else if (agent.Contains("Win 9x 4.90"))
                 {
-                    s = "Windows ME";
+                    osName = "Windows ME";
                 }
                 else if (agent.Contains("Windows 98"))
                 {
-                    s = "Windows 98";
+                    osName = "Windows 98";
                 }
                 else if (agent.Contains("Windows NT 4.0"))
                 {
-                    s = "Windows NT Workstation 4.0";
+                    osName = "Windows NT Workstation 4.0";
                 }
                 else if (agent.Contains("Windows 95"))
                 {
-                    s = "Windows 95";
+                    osName = "Windows 95";
                 }
 
 
-                if (s.Length == 0)
+                if (osName.Length == 0)
                 {
                     return Platform + ":" + agent;
                 }
-                return s;
+                return osName;
             }
             catch (Exception)
             {
