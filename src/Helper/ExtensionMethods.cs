@@ -94,7 +94,7 @@ namespace ELVABEX.Web.Helper.Helper
         {
             var columnNames = dt.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
             var objectProperties = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance);
-            var list = ((IEnumerable<DataRow>)dt.AsEnumerable()).Select(dataRow =>
+            var list = dt.AsEnumerable().Select(dataRow =>
             {
                 var cls_obj = Activator.CreateInstance<T>();
                 foreach (var properties in objectProperties.Where(properties => columnNames.Contains(properties.Name) && dataRow[properties.Name] != DBNull.Value))
