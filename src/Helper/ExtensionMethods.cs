@@ -220,9 +220,9 @@ namespace ELVABEX.Web.Helper.Helper
             { obj = DateTime.UtcNow; }
 
             DateTime date = Convert.ToDateTime(obj);
-            TimeZoneInfo cstZone = TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
+            TimeZoneInfo easternZone = TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
 
-            return TimeZoneInfo.ConvertTimeFromUtc(date, cstZone);
+            return TimeZoneInfo.ConvertTimeFromUtc(date, easternZone);
 
         }
 
@@ -237,8 +237,8 @@ namespace ELVABEX.Web.Helper.Helper
             else
             {
                 DateTime date = Convert.ToDateTime(obj);
-                TimeZoneInfo cstZone = TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
-                result = TimeZoneInfo.ConvertTimeToUtc(date, cstZone);
+                TimeZoneInfo easternZone = TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
+                result = TimeZoneInfo.ConvertTimeToUtc(date, easternZone);
 
             }
             return result;
