@@ -82,12 +82,12 @@ namespace ELVABEX.Web.Helper.Helper
         }
         public static string ConconateParameters<T>(T tclassName)
         {
-            var refelectorPropertyName = new StringBuilder();
-            foreach (var propertyName in tclassName.GetType().GetProperties())
+            var parameters = new StringBuilder();
+            foreach (var property in tclassName.GetType().GetProperties())
             {
-                refelectorPropertyName.Append(propertyName.Name + ":" + propertyName.GetValue(tclassName, null) + "#");
+                parameters.Append(property.Name + ":" + property.GetValue(tclassName, null) + "#");
             }
-            return refelectorPropertyName.ToString();
+            return parameters.ToString();
         }
 
         public static List<T> ToListof<T>(this DataTable dt) // T is genric
