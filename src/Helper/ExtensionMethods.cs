@@ -96,12 +96,12 @@ namespace ELVABEX.Web.Helper.Helper
             var objectProperties = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance);
             var list = dt.AsEnumerable().Select(dataRow =>
             {
-                var cls_obj = Activator.CreateInstance<T>();
-                foreach (var properties in objectProperties.Where(properties => columnNames.Contains(properties.Name) && dataRow[properties.Name] != DBNull.Value))
+                var entity = Activator.CreateInstance<T>();
+                foreach (var property in objectProperties.Where(property => columnNames.Contains(property.Name) && dataRow[property.Name] != DBNull.Value))
                 {
-                    properties.SetValue(cls_obj, dataRow[properties.Name], null);
+                    property.SetValue(entity, dataRow[property.Name], null);
                 }
-                return cls_obj;
+                return entity;
             }).ToList();
             return list;
         }
